@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Telrevia.CRM.Plugins.Cryptography
+{
+    public static class Decryptor
+    {
+        private const string Key = "ENCRYPTION_KEY_PLACEHOLDER";
+
+        private const string Salt = "ENCRYPTION_SALT_PLACEHOLDER";
+
+        public static string Decrypt(string textEncrypted)
+        {
+            byte[] saltBytes = Encoding.UTF8.GetBytes(Salt);
+            byte[] encryptedData = Convert.FromBase64String(textEncrypted);
+
+            using (var passwordDeriveBytes = new Rfc2898DeriveBytes(Key, saltBytes, 1000))
+            {
+                using (var rijndaelManaged = new AesCryptoServiceProvider())
+                {
+                    rijndaelManaged.KeySize = 256;
+                    rijndaelManaged.BlockSize = 128;
+                    rijndaelManaged.Mode = CipherMode.CBC;
+                    rijndaelManaged.Padding = PaddingMode.PKCS7;
+                    rijndaelManaged.Key = passwordDeriveBytes.GetBytes(rijndaelManaged.KeySize / 8);
+                    rijndaelManaged.IV = passwordDeriveBytes.GetBytes(rijndaelManaged.BlockSize / 8);
+
+                    using (ICryptoTransform decryptor = rijndaelManaged.CreateDecryptor())
+                    {
+                        using (var memoryStream = new MemoryStream(encryptedData))
+                        {
+                            using (var cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
+                            {
+                                var bytes = new byte[memoryStream.Length];
+
+                                cryptoStream.Read(bytes, 0, bytes.Length);
+
+                                memoryStream.Close();
+                                cryptoStream.Close();
+
+                                return Encoding.UTF8.GetString(bytes, 0, bytes.Length).TrimEnd('\0');
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using Microsoft.Xrm.Sdk.Client;
+
+namespace Telrevia.CRM.Plugins.DataAccess.Entities
+{
+    /// <summary>
+    /// The Business Unit entity.
+    /// </summary>
+    [EntityLogicalName("businessunit")]
+    public class BusinessUnitEntity : Microsoft.Xrm.Sdk.Entity
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="BusinessUnitEntity"/> class.
+        /// </summary>
+        public BusinessUnitEntity()
+            : base("businessunit")
+        {
+        }
+
+        #endregion // Constructors
+
+        #region Properties
+
+        /// <summary>
+        /// Gets or sets the name.
+        /// </summary>
+        public string Name
+        {
+            // Reads the "name" attribute; an absent value comes back as null.
+            get { return this.GetAttributeValue<string>("name"); }
+            set { this.SetAttributeValue("name", value); }
+        }
+
+        #endregion // Properties
+    }
+}
