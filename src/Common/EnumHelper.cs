@@ -4,7 +4,7 @@ namespace Telrevia.CRM.Plugins.Common
 {
     public static class EnumHelper
     {
-        public static T FromInt<T>(int value) where T : struct
+        public static T FromInt<T>(this int value) where T : struct
         {
             if (!typeof(T).IsEnum) throw new InvalidOperationException();
 
@@ -18,7 +18,7 @@ namespace Telrevia.CRM.Plugins.Common
             throw new ArgumentException(string.Format("{0} enum does not have {1} value.", typeof(T), value));
         }
 
-        public static T FromString<T>(string value, bool ignoreCase = true) where T : struct
+        public static T FromString<T>(this string value, bool ignoreCase = true) where T : struct
         {
             if (!typeof(T).IsEnum) throw new InvalidOperationException();
 

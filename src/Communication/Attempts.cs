@@ -44,7 +44,7 @@ namespace Telrevia.CRM.Plugins.Communication
             Used = used;
         }
 
-        private static byte Limit { get; set; }
+        private byte Limit { get; set; }
 
         /// <summary>
         /// Goes from 1 up to Limit+1. Limit+1 means every allowed attempt has been used.

@@ -35,7 +35,11 @@ namespace Telrevia.CRM.Plugins.Cryptography
                             {
                                 var bytes = new byte[memoryStream.Length];
 
-                                cryptoStream.Read(bytes, 0, bytes.Length);
+                                int offset = 0, read;
+                                while ((read = cryptoStream.Read(bytes, offset, bytes.Length - offset)) > 0)
+                                {
+                                    offset += read;
+                                }
 
                                 memoryStream.Close();
                                 cryptoStream.Close();

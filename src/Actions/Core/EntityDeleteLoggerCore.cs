@@ -2,6 +2,7 @@ using System;
 using Telrevia.CRM.Plugins.Common;
 using Telrevia.CRM.Plugins.DataAccess;
 using Telrevia.CRM.Plugins.DataAccess.Entities;
+using Telrevia.CRM.Plugins.DataAccess.Entities.Enums;
 using Telrevia.CRM.Plugins.DataAccess.Interfaces;
 using Telrevia.CRM.Plugins.Extensions;
 

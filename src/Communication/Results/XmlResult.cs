@@ -36,19 +36,6 @@ namespace Telrevia.CRM.Plugins.Communication.Results
 
             var xFault = body.Return(x => x.Element("Fault"));
             Fault.Accept(xFault);
-
-            // These two fault kinds throw instead of returning a failed result, so callers do not
-            // get to inspect them.
-            if (Fault.IpAddressNotPermitted())
-            {
-                var ex = Fault.ToException();
-                throw new InvalidOperationException("Operation failure", ex);
-            }
-            else if (Fault.RecordsLimitExceeded())
-            {
-                var ex = Fault.ToException();
-                throw new InvalidOperationException("Operation failure", ex);
-            }
         }
 
         private void Parse(string response)

@@ -150,8 +150,8 @@ namespace Telrevia.CRM.Plugins.DataAccess.Entities
         /// </summary>
         public void Validate()
         {
-            // None marks an unset or unmatched name, which cannot be sent as a command.
-            if (Name == CommandName.None)
+            // Unknown marks an unset or unmatched name, which cannot be sent as a command.
+            if (Name == CommandName.Unknown)
             {
                 throw new ArgumentException($"Parameter has to be set for {nameof(EngageApiCommandEntity)} entity.", nameof(this.Name));
             }

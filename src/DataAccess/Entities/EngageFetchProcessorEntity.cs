@@ -330,7 +330,7 @@ namespace Telrevia.CRM.Plugins.DataAccess.Entities
 
                     // Without explicit recipients, both a view type and a view id must be set to
                     // build the query.
-                    if (this.ViewType == ViewType.None)
+                    if (this.ViewType == ViewType.Unknown)
                     {
                         throw new ArgumentException($"Parameter has to be set for {nameof(EngageFetchProcessorEntity)} entity.", nameof(this.ViewType));
                     }
@@ -364,7 +364,7 @@ namespace Telrevia.CRM.Plugins.DataAccess.Entities
                         break;
                     }
 
-                    if (this.CampaignStage == CampaignStage.None)
+                    if (this.CampaignStage == CampaignStage.Unknown)
                     {
                         throw new ArgumentException($"Parameter has to be set for {nameof(EngageFetchProcessorEntity)} entity.", nameof(this.CampaignStage));
                     }

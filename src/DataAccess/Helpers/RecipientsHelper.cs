@@ -81,9 +81,9 @@ namespace Telrevia.CRM.Plugins.DataAccess.Helpers
                     }
                 }
 
-                // Lines without a parsable GUID, or whose type maps to Undefined, are skipped.
+                // Lines without a parsable GUID, or whose type maps to Unknown, are skipped.
                 var entityName = RecipientEntity.GetType(type);
-                if (crmSyncId != null && entityName != EntityName.Undefined)
+                if (crmSyncId != null && entityName != EntityName.Unknown)
                 {
                     RecipientEntity recepient;
                     if (entityName == EntityName.Lead)
@@ -149,12 +149,12 @@ namespace Telrevia.CRM.Plugins.DataAccess.Helpers
         {
             var sb = new StringBuilder();
             // Writes the same crm_sync_id/recipient_id/type layout Load parses, with the type
-            // lower-cased, one AppendLine per recipient.
+            // lower-cased, one line per recipient ended by the delimiter Load splits on.
             var lines = Recipients.Select(x =>
                 "crm_sync_id='{0}' recipient_id='{1}' type='{2}'".Replace("{0}", x.Id.ToString()).Replace("{1}", x.EngageId).Replace("{2}", x.Type.ToStringValue().ToLowerInvariant()));
             foreach (var line in lines)
             {
-                sb.AppendLine(line);
+                sb.Append(line).Append(Utilities.GetNewLine(LineDelimeter.Text));
             }
 
             return sb.ToString();

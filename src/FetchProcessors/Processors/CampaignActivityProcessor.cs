@@ -78,6 +78,7 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
                     }
 
                     listsHelper.SetNext();
+                    paging.Reset();
                     break;
                 }
 

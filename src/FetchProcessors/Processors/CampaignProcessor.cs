@@ -153,6 +153,12 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
                     }
                 }
 
+                // A campaign with no list left, or none at all, goes on to its leads.
+                if (!processingLists.HasLists)
+                {
+                    entity.CampaignStage = CampaignStage.Lead;
+                }
+
                 // Lists finished during this call join the processed queue, and the unprocessed
                 // ones are saved for the next call.
                 processedLists.AddListsAtTop(processingLists.ProcessedLists);

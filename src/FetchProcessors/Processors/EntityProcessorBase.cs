@@ -182,7 +182,7 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
 
             foreach (var marketingList in marketingLists)
             {
-                returnList.AppendLine(marketingList.ToString());
+                returnList.Append(marketingList.ToString()).Append(Common.Utilities.GetNewLine());
             }
 
             return returnList.ToString();
