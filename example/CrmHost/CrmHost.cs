@@ -14,6 +14,7 @@ using FakeXrmEasy.Pipeline;
 using FakeXrmEasy.Plugins.Definitions;
 using FakeXrmEasy.Plugins.PluginImages;
 using FakeXrmEasy.Plugins.PluginSteps;
+using Microsoft.Crm.Sdk.Messages;
 using Microsoft.Xrm.Sdk;
 using Telrevia.CRM.Plugins;
 
@@ -36,6 +37,7 @@ namespace Telrevia.CRM.Host
             this.Context = MiddlewareBuilder.New()
                 .AddCrud()
                 .AddFakeMessageExecutors(Assembly.GetAssembly(typeof(QualifyLeadRequestExecutor)))
+                .AddFakeMessageExecutor<QueryExpressionToFetchXmlRequest>(new QueryExpressionToFetchXmlExecutor())
                 .AddPipelineSimulation(new PipelineOptions { UsePluginStepAudit = true })
                 .UsePipelineSimulation().UseCrud().UseMessages()
                 .SetLicense(FakeXrmEasyLicense.RPL_1_5)

@@ -21,11 +21,14 @@ namespace Telrevia.CRM.Plugins.Tests
         {
             this.StubOptions = stubOptions;
             this.StartStub(0);
-            this.Service = new CrmHost().Service;
+            this.Host = new CrmHost();
+            this.Service = this.Host.Service;
             this.Service.Create(new Entity("sp_proxysettings") { ["sp_isproxyenabled"] = false });
             this.Service.Create(new Entity("sp_engagegeneralsettings") { ["sp_endpoint"] = this.Url, ["sp_refreshtoken"] = refreshToken, ["sp_listid"] = "77", ["sp_tracing"] = tracing });
             this.Service.Create(new Entity("sp_engagessesettings") { ["sp_hostname"] = host ?? this.Url });
         }
+
+        public CrmHost Host { get; }
 
         public IOrganizationService Service { get; }
 
