@@ -66,6 +66,8 @@ namespace Telrevia.CRM.Host
 
             // The fake fires RetrieveMultiple and QualifyLead steps only when they name no entity;
             // HostStep then supplies the entity CRM would name ("sp_engagetokenstorage", "lead").
+            // CRM's field mapping has filled the new contact before the QualifyLead post steps.
+            this.Context.RegisterPluginStep<LeadToContactMapping>(new PluginStepDefinition { MessageName = "QualifyLead", Stage = Post, Rank = 0, PluginInstance = new LeadToContactMapping(this.Context) });
             this.Register(new QualifyLeadManager(), "QualifyLead", null, Post);
             this.Register(new TokenManager(), "RetrieveMultiple", null, Post);
 
@@ -90,6 +92,7 @@ namespace Telrevia.CRM.Host
                 EntityLogicalName = entity,
                 Stage = stage,
                 Mode = ProcessingStepMode.Synchronous,
+                Rank = 1,
                 PluginInstance = new HostStep(plugin),
                 ImagesDefinitions = preImage == null ? null : new List<IPluginImageDefinition> { new PluginImageDefinition(preImage, ProcessingStepImageType.PreImage) }
             };
