@@ -38,7 +38,7 @@ namespace Telrevia.CRM.Host
                 .AddCrud()
                 .AddFakeMessageExecutors(Assembly.GetAssembly(typeof(QualifyLeadRequestExecutor)))
                 .AddFakeMessageExecutor<QueryExpressionToFetchXmlRequest>(new QueryExpressionToFetchXmlExecutor())
-                .AddPipelineSimulation(new PipelineOptions { UsePluginStepAudit = true })
+                .AddPipelineSimulation(new PipelineOptions())
                 .UsePipelineSimulation().UseCrud().UseMessages()
                 .SetLicense(FakeXrmEasyLicense.RPL_1_5)
                 .Build();

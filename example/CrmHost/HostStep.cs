@@ -15,13 +15,6 @@ namespace Telrevia.CRM.Host
     {
         private readonly IPlugin _plugin;
 
-        /// <summary>
-        /// Needed by the fake's registration; the host always passes the plug-in to run.
-        /// </summary>
-        public HostStep()
-        {
-        }
-
         public HostStep(IPlugin plugin)
         {
             _plugin = plugin;
