@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -75,9 +76,9 @@ namespace Telrevia.Stubs.MarketingService
             return app;
         }
 
-        private IResult GetToken(HttpRequest request)
+        private async Task<IResult> GetToken(HttpRequest request)
         {
-            var form = request.ReadFormAsync().GetAwaiter().GetResult();
+            var form = await request.ReadFormAsync();
             if (form["grant_type"] != "refresh_token" || form["client_id"] != ClientId || form["client_secret"] != ClientSecret)
             {
                 return Results.Json(new { error_code = "invalid_client", error_description = "Unknown client or grant type." }, statusCode: 401);
@@ -97,11 +98,11 @@ namespace Telrevia.Stubs.MarketingService
             return Results.Json(new { access_token = token, token_type = "bearer", refresh_token = RefreshToken, expires_in = ExpiresIn });
         }
 
-        private IResult RunXmlApi(HttpRequest request)
+        private async Task<IResult> RunXmlApi(HttpRequest request)
         {
             var authorization = request.Headers.Authorization.ToString();
             var token = authorization.StartsWith("Bearer ") ? authorization.Substring(7) : string.Empty;
-            var body = new StreamReader(request.Body).ReadToEndAsync().GetAwaiter().GetResult();
+            var body = await new StreamReader(request.Body).ReadToEndAsync();
 
             XElement[] answer;
             bool isValid;
