@@ -59,6 +59,8 @@ namespace Telrevia.CRM.Host
 
             foreach (var entity in new[] { "contact", "lead" })
             {
+                // CRM's default status reason is on the record before any step of its create runs.
+                this.Context.RegisterPluginStep<DefaultStatusReason>(new PluginStepDefinition { MessageName = "Create", EntityLogicalName = entity, Stage = Pre, Rank = 0, PluginInstance = new DefaultStatusReason() });
                 this.Register(new EntityDeleteLogger(), "Delete", entity, Post, "PreImgDelete");
                 this.Register(new EntityDuplicateDetector(), "Update", entity, Pre, "PreImgUpdate");
                 this.Register(new EntitySyncFlagHolder(), "Update", entity, Pre, "PreImgUpdate");

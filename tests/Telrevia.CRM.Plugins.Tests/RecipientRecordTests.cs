@@ -34,10 +34,9 @@ namespace Telrevia.CRM.Plugins.Tests
         public void DeletingASyncedLeadOrContactRecordsAPointer()
         {
             using var harness = new Harness();
-            var open = new OptionSetValue(1);
-            var lead = harness.Service.Create(new Entity("lead") { ["sp_engageid"] = "21", ["sp_synctoengage"] = true, ["statuscode"] = open });
-            var contact = harness.Service.Create(new Entity("contact") { ["sp_engageid"] = "22", ["sp_synctoengage"] = true, ["statuscode"] = open });
-            var unsynced = harness.Service.Create(new Entity("contact") { ["sp_engageid"] = "23", ["sp_synctoengage"] = false, ["statuscode"] = open });
+            var lead = harness.Service.Create(new Entity("lead") { ["sp_engageid"] = "21", ["sp_synctoengage"] = true });
+            var contact = harness.Service.Create(new Entity("contact") { ["sp_engageid"] = "22", ["sp_synctoengage"] = true });
+            var unsynced = harness.Service.Create(new Entity("contact") { ["sp_engageid"] = "23", ["sp_synctoengage"] = false });
             var disqualified = harness.Service.Create(new Entity("lead") { ["sp_engageid"] = "24", ["sp_synctoengage"] = true, ["statuscode"] = new OptionSetValue(6) });
 
             harness.Service.Delete("lead", lead);
