@@ -23,7 +23,7 @@ namespace Telrevia.CRM.Plugins
             if (!inputParameters.GetAttributeValue<bool>(ParameterKeys.CreateContact))
                 return;
 
-            var isContactCreatedDuringQualifyingLead = createdEntities.Any();
+            var isContactCreatedDuringQualifyingLead = createdEntities.Any(x => x.LogicalName == "contact");
 
             if (!isContactCreatedDuringQualifyingLead)
                 return;

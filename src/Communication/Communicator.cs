@@ -38,7 +38,7 @@ namespace Telrevia.CRM.Plugins.Communication
             Check.ForNullReference(uri, "uri != null");
             Check.ForNullReference(data, "data != null");
 
-            RequestHeaders.Add("Content-Type", $"application/x-www-form-urlencoded; charset={Encoding.WebName}");
+            RequestHeaders["Content-Type"] = $"application/x-www-form-urlencoded; charset={Encoding.WebName}";
 
             SetHeaders();
 
@@ -82,9 +82,9 @@ namespace Telrevia.CRM.Plugins.Communication
             Check.ForNullReference(accessToken, "accessToken != null");
             Check.ForNullReference(request, "request != null");
 
-            RequestHeaders.Add("Authorization", "Bearer " + accessToken);
-            RequestHeaders.Add("Content-Type", $"text/xml; charset={Encoding.WebName}");
-            RequestHeaders.Add("Accept", $"application/xml; charset={Encoding.WebName}");
+            RequestHeaders["Authorization"] = "Bearer " + accessToken;
+            RequestHeaders["Content-Type"] = $"text/xml; charset={Encoding.WebName}";
+            RequestHeaders["Accept"] = $"application/xml; charset={Encoding.WebName}";
 
             SetHeaders();
 
@@ -191,7 +191,7 @@ namespace Telrevia.CRM.Plugins.Communication
         {
             foreach (var header in RequestHeaders)
             {
-                Headers.Add(header.Key, header.Value);
+                Headers[header.Key] = header.Value;
             }
         }
 

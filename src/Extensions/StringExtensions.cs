@@ -1,14 +1,17 @@
 using System;
 using System.Globalization;
+using System.Security.Cryptography;
 using System.Text;
+using Telrevia.CRM.Plugins.Cryptography;
 
 namespace Telrevia.CRM.Plugins.Extensions
 {
     public static class StringExtensions
     {
         /// <summary>
-        /// True for text that reads as Encryptor output: valid Base64 whose decoded length is a
-        /// positive multiple of the 16-byte block. False for null and for plain text.
+        /// True for text that is Encryptor output: valid Base64 whose decoded length is a positive
+        /// multiple of the 16-byte block, and that decrypts to text Encryptor turns back into it.
+        /// False for null and for plain text, Base64 letters and digits included.
         /// </summary>
         public static bool IsBase64(this string self)
         {
@@ -21,9 +24,13 @@ namespace Telrevia.CRM.Plugins.Extensions
             {
                 var length = Convert.FromBase64String(self).Length;
 
-                return length > 0 && length % 16 == 0;
+                return length > 0 && length % 16 == 0 && Encryptor.Encrypt(Decryptor.Decrypt(self)) == self;
             }
             catch (FormatException)
+            {
+                return false;
+            }
+            catch (CryptographicException)
             {
                 return false;
             }

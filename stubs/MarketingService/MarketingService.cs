@@ -218,7 +218,7 @@ namespace Telrevia.Stubs.MarketingService
                 var recipientId = (string)recipient.Attribute("recipient_id") ?? string.Empty;
                 if (recipientId.Length == 0)
                 {
-                    notSent.Add(new XElement(recipient));
+                    notSent.Add(new XElement("RECIPIENT", recipient.Attributes(), new XAttribute("reason", "No recipient_id given.")));
                     continue;
                 }
 

@@ -1,9 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using Microsoft.Xrm.Sdk;
 using Microsoft.Xrm.Sdk.Query;
+using Telrevia.CRM.Plugins.DataAccess.Entities.Enums;
+using Telrevia.CRM.Plugins.DataAccess.Fetch;
 using Telrevia.CRM.Plugins.DataAccess.Helpers;
+using Telrevia.CRM.Plugins.Extensions;
 using Xunit;
 
 namespace Telrevia.CRM.Plugins.Tests
@@ -44,6 +49,16 @@ namespace Telrevia.CRM.Plugins.Tests
             }));
             Assert.Equal(new[] { synced[4], synced[1] }, Recipients(explicitIds));
             Assert.False(explicitIds.GetAttributeValue<bool>("sp_ismorerecipients"));
+        }
+
+        [Fact]
+        public void AFetchQueryAsksForAllColumnsOnlyWhenSetAndAnyActionValueHasAName()
+        {
+            var writer = new StringWriter();
+            new XmlSerializer(typeof(FetchQuery)).Serialize(writer, FetchQuery.Create("lead"));
+
+            Assert.DoesNotContain("all-attributes", writer.ToString());
+            Assert.Equal("9", ((ProcessorAction)9).ToStringValue());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -19,6 +20,7 @@ namespace Telrevia.CRM.Plugins.Tests
         public void AnAutomatedMailingToALeadOrAContactIsSent()
         {
             using var harness = new Harness(tracing: true);
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             var leadId = harness.Service.Create(new Entity("lead") { ["sp_engageid"] = "501", ["sp_synctoengage"] = true });
             var contactId = harness.Service.Create(new Entity("contact") { ["sp_engageid"] = "502", ["sp_synctoengage"] = true });
             var personalized = Definition(harness, "1001", "Dear reader", new DateTime(2027, 1, 2, 15, 4, 5, DateTimeKind.Utc));
@@ -46,6 +48,8 @@ namespace Telrevia.CRM.Plugins.Tests
             Assert.Contains("<p></p>", toContact.GetAttributeValue<string>("sp_htmlcontents"));
             Assert.Equal("Dear reader", sent[0].GetProperty("substitutions").GetProperty("SP_CRM_BLOCK").GetString());
             Assert.Equal("01/02/2027 03:04:05 PM (UTC)", sent[0].GetProperty("scheduled").GetString());
+            Assert.EndsWith(" 01/02/2027 03:04:05.0000 PM (UTC)", sent[0].GetProperty("name").GetString());
+            Assert.Equal(new DateTime(2027, 1, 2, 15, 4, 5, DateTimeKind.Utc), toLead.GetAttributeValue<DateTime>("sp_sentdate"));
             Assert.Equal("77", sent[1].GetProperty("listId").GetString());
             Assert.Equal(0, sent[1].GetProperty("substitutions").EnumerateObject().Count());
             Assert.Equal(1 + 2 * 4, harness.All("sp_engageapicommand").Count);
@@ -83,7 +87,7 @@ namespace Telrevia.CRM.Plugins.Tests
             Assert.DoesNotContain("<script", snapshot);
             Assert.DoesNotContain("onload", snapshot);
             Assert.DoesNotContain("<link", snapshot);
-            Assert.Contains("font-family: sans-serif", snapshot);
+            Assert.Contains("body > p { font-family: \"Segoe UI\", sans-serif; }", snapshot);
             Assert.Equal(2, snapshot.Split("data:image/png;base64,iVBORw0KGgo").Length - 1);
             Assert.Contains(@"src=""images/relative.png""", snapshot);
             Assert.Contains(@"src=""http://127.0.0.1:1/missing.png""", snapshot);
@@ -96,6 +100,7 @@ namespace Telrevia.CRM.Plugins.Tests
         {
             using var harness = new Harness();
             var leads = Enumerable.Range(1, 4).Select(i => harness.Service.Create(new Entity("lead") { ["sp_engageid"] = (700 + i).ToString(), ["sp_synctoengage"] = true })).ToList();
+            leads.Add(harness.Service.Create(new Entity("lead") { ["sp_synctoengage"] = true }));
             var batchId = harness.Service.Create(new Entity("sp_engagefetchprocessor")
             {
                 ["sp_action"] = "Fetch",
@@ -116,7 +121,9 @@ namespace Telrevia.CRM.Plugins.Tests
             Assert.Equal(new[] { "701", "702", "703", "704" }, recipients);
             Assert.Equal("1 of 5", manager.GetAttributeValue<string>("sp_attempts"));
             Assert.Contains(token, manager.GetAttributeValue<string>("sp_request"));
-            Assert.True(new AddMailingRecipientsResult(manager.GetAttributeValue<string>("sp_response")).IsSuccess);
+            var added = new AddMailingRecipientsResult(manager.GetAttributeValue<string>("sp_response"));
+            Assert.True(added.IsSuccess);
+            Assert.Equal("No recipient_id given.", added.FailedRecipients.Single().Reason);
             Assert.Equal(string.Empty, manager.GetAttributeValue<string>("sp_errorlog") ?? string.Empty);
         }
 

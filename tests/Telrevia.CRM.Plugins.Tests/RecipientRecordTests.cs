@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using FakeXrmEasy.Plugins;
 using Microsoft.Crm.Sdk.Messages;
 using Microsoft.Xrm.Sdk;
 using Xunit;
@@ -53,7 +54,7 @@ namespace Telrevia.CRM.Plugins.Tests
         }
 
         [Fact]
-        public void UpdatingASyncedRecipientSavesTheSyncFlagTheCoreLeaves()
+        public void UpdatingASyncedRecipientKeepsItsSyncFlag()
         {
             using var harness = new Harness();
             var lead = harness.Service.Create(new Entity("lead") { ["sp_engageid"] = "31", ["sp_synctoengage"] = true, ["lastname"] = "Before" });
@@ -64,11 +65,11 @@ namespace Telrevia.CRM.Plugins.Tests
 
             Assert.True(harness.Get("lead", lead).GetAttributeValue<bool>("sp_synctoengage"));
             Assert.Equal("After", harness.Get("lead", lead).GetAttributeValue<string>("lastname"));
-            Assert.False(harness.Get("contact", contact).GetAttributeValue<bool>("sp_synctoengage"));
+            Assert.True(harness.Get("contact", contact).GetAttributeValue<bool>("sp_synctoengage"));
         }
 
         [Fact]
-        public void QualifyingALeadIsRefusedWhenTheNewContactCarriesItsRecipientId()
+        public void QualifyingALeadIsRefusedOnlyWhenTheNewContactCarriesItsRecipientId()
         {
             using var harness = new Harness();
             var plain = harness.Service.Create(new Entity("lead") { ["lastname"] = "Plain" });
@@ -79,6 +80,14 @@ namespace Telrevia.CRM.Plugins.Tests
 
             var refusal = Assert.ThrowsAny<Exception>(() => harness.Service.Execute(Qualify(synced)));
             Assert.Contains("Acoustic Campaign Id from lead was mapped to the contact.", refusal.Message);
+
+            var withoutContact = harness.Host.Context.GetDefaultPluginContext();
+            withoutContact.MessageName = "QualifyLead";
+            withoutContact.Stage = 40;
+            withoutContact.PrimaryEntityName = "lead";
+            withoutContact.InputParameters = new ParameterCollection { ["CreateContact"] = true };
+            withoutContact.OutputParameters = new ParameterCollection { ["CreatedEntities"] = new EntityReferenceCollection { new EntityReference("account", Guid.NewGuid()) } };
+            harness.Host.Context.ExecutePluginWith(withoutContact, new QualifyLeadManager());
         }
 
         [Fact]

@@ -1,9 +1,12 @@
 using System;
 using System.Linq;
+using System.Text;
 using Microsoft.Xrm.Sdk;
 using Microsoft.Xrm.Sdk.Query;
 using Telrevia.CRM.Plugins.Actions.Core;
 using Telrevia.CRM.Plugins.Common.Enums;
+using Telrevia.CRM.Plugins.Communication;
+using Telrevia.CRM.Plugins.Communication.Endpoints;
 using Telrevia.CRM.Plugins.Communication.Results;
 using Telrevia.CRM.Plugins.Cryptography;
 using Telrevia.CRM.Plugins.DataAccess;
@@ -30,8 +33,13 @@ namespace Telrevia.CRM.Plugins.Tests
             Assert.True(stored.IsBase64());
             Assert.Equal(Harness.RefreshToken, Decryptor.Decrypt(stored));
 
-            harness.Service.Update(new Entity("sp_engagegeneralsettings", settings.Id) { ["sp_refreshtoken"] = stored, ["sp_endpoint"] = harness.Url });
+            harness.Service.Update(new EngageGeneralSettingsEntity { Id = settings.Id, RefreshToken = stored, Endpoint = new TelreviaEndpoint(harness.Url) }.ToEntity<Entity>());
             Assert.Equal(stored, harness.Get("sp_engagegeneralsettings", settings.Id).GetAttributeValue<string>("sp_refreshtoken"));
+            Assert.Equal(harness.Url, harness.Get("sp_engagegeneralsettings", settings.Id).GetAttributeValue<string>("sp_endpoint"));
+
+            var lettersAndDigits = string.Concat(Enumerable.Repeat("Tok3", 16));
+            harness.Service.Update(new Entity("sp_engagegeneralsettings", settings.Id) { ["sp_refreshtoken"] = lettersAndDigits, ["sp_endpoint"] = harness.Url });
+            Assert.Equal(lettersAndDigits, Decryptor.Decrypt(harness.Get("sp_engagegeneralsettings", settings.Id).GetAttributeValue<string>("sp_refreshtoken")));
         }
 
         [Fact]
@@ -74,6 +82,12 @@ namespace Telrevia.CRM.Plugins.Tests
             Assert.Contains("%SP_CRM_BLOCK%", new PreviewMailingResult(command.GetAttributeValue<string>("sp_response")).HtmlBody);
             Assert.Equal("1 of 5", command.GetAttributeValue<string>("sp_attempts"));
             Assert.Equal(harness.All("sp_engagetokenstorage").Single().GetAttributeValue<string>("sp_access_token"), command.GetAttributeValue<string>("sp_accesstoken"));
+
+            using var communicator = new Communicator(new EngageProxyEntity());
+            var request = Encoding.UTF8.GetBytes(Preview("1001").GetAttributeValue<string>("sp_request"));
+            communicator.Send(new TelreviaEndpoint(harness.Url).XmlApiUri, command.GetAttributeValue<string>("sp_accesstoken"), request);
+            var again = communicator.Send(new TelreviaEndpoint(harness.Url).XmlApiUri, command.GetAttributeValue<string>("sp_accesstoken"), request);
+            Assert.Contains("%SP_CRM_BLOCK%", new PreviewMailingResult(Encoding.UTF8.GetString(again)).HtmlBody);
         }
 
         [Fact]

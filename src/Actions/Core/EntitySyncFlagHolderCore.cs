@@ -42,7 +42,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
         /// </summary>
         public void Execute()
         {
-            if (this.PreRecipient != null && this.PreRecipient.EngageSync && this.CurrentRecipient.EngageSync)
+            if (this.PreRecipient != null && this.PreRecipient.EngageSync)
             {
                 this.CurrentRecipient.EngageSync = true;
             }

@@ -42,8 +42,8 @@ namespace Telrevia.CRM.Plugins.Actions.Core
         /// </summary>
         public void Execute()
         {
-            // A token that already reads as Base64 is taken to be encrypted, so saving the record
-            // again does not encrypt it twice. An empty token is left as it is.
+            // A token that is already Encryptor output is left as it is, so saving the record again
+            // does not encrypt it twice. An empty token is left as it is.
             if (string.IsNullOrEmpty(this.EngageGeneralSettings.RefreshToken) || this.EngageGeneralSettings.RefreshToken.IsBase64())
             {
                 return;

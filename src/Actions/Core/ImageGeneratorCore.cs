@@ -247,7 +247,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
                                 var styleNode = doc.CreateElement("style");
                                 head.AppendChild(styleNode);
                                 styleNode.SetAttributeValue("type", "text/css");
-                                styleNode.InnerHtml = HtmlDocument.HtmlEncode(style);
+                                styleNode.AppendChild(doc.CreateTextNode(style));
 
                                 // Remove style link node
                                 link.Remove();
@@ -415,6 +415,9 @@ namespace Telrevia.CRM.Plugins.Actions.Core
                         this.LogMessage($"Url: {url}");
                         this.LogMessage("Skipped: nothing recieved from server.");
                         this.LogMessage();
+
+                        // Keep the original image link
+                        return ReplaceUrlOnly(match, url);
                     }
 
                     // Retrieve response header Content-Type

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Telrevia.CRM.Plugins.DataAccess.Entities;
 
 namespace Telrevia.CRM.Plugins.Communication.Arguments
@@ -19,7 +20,7 @@ namespace Telrevia.CRM.Plugins.Communication.Arguments
             // Scheduled time is sent as 12-hour text with an AM/PM marker and a "(UTC)" suffix,
             // for example "03/07/2024 02:05:00 PM (UTC)". With no value it becomes an empty
             // string.
-            Scheduled = !mailing.Definition.Scheduled.HasValue ? string.Empty : string.Format("{0:MM/dd/yyyy hh:mm:ss tt} (UTC)", mailing.Definition.Scheduled);
+            Scheduled = !mailing.Definition.Scheduled.HasValue ? string.Empty : string.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy hh:mm:ss tt} (UTC)", mailing.Definition.Scheduled);
             Personalization = mailing.Definition.Personalization ?? string.Empty;
             IsPersonalized = mailing.Definition.IsPersonalized;
         }

@@ -41,6 +41,11 @@ namespace Telrevia.CRM.Plugins.Communication.Endpoints
             }
         }
 
+        /// <summary>
+        /// The base host or URL both addresses are derived from, as a settings record stores it.
+        /// </summary>
+        public string Url { get; private set; }
+
         public TelreviaEndpoint(string url)
         {
             Check.ForNullReference(url, nameof(url) + " != null");
@@ -49,6 +54,7 @@ namespace Telrevia.CRM.Plugins.Communication.Endpoints
             if (!url.ToLower().StartsWith(Uri.UriSchemeHttp))
                 url = Uri.UriSchemeHttps + "://" + url;
 
+            Url = url;
             OAuthApiUrl = url + "/oauth/token";
             XmlApiUrl = url + "/XMLAPI";
         }

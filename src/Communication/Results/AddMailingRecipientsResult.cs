@@ -34,8 +34,7 @@ namespace Telrevia.CRM.Plugins.Communication.Results
                 var recipientId = element.With(x => x.Attribute("recipient_id"))
                                          .Return(x => x.Value, string.Empty);
 
-                // The reason is read from the recipient_id attribute, the same one as the id.
-                var reason = element.With(x => x.Attribute("recipient_id"))
+                var reason = element.With(x => x.Attribute("reason"))
                                     .Return(x => x.Value, string.Empty);
                 FailedRecipients.Add(new RecipientResultElement(recipientId, reason));
             }

@@ -12,7 +12,7 @@ namespace Telrevia.CRM.Plugins.Communication.Results
             Reason = reason;
         }
 
-        private string RecipientId { get; }
-        private string Reason { get; }
+        public string RecipientId { get; }
+        public string Reason { get; }
     }
 }

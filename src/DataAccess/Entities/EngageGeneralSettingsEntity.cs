@@ -23,7 +23,7 @@ namespace Telrevia.CRM.Plugins.DataAccess.Entities
             // A new endpoint object is built on every read from the raw stored string, so changes
             // to the returned object are not written back.
             get { return new TelreviaEndpoint(GetAttributeValue<string>("sp_endpoint")); }
-            set { SetAttributeValue("sp_endpoint", value); }
+            set { SetAttributeValue("sp_endpoint", value?.Url); }
         }
 
         public string RefreshToken

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using Microsoft.Xrm.Sdk;
 using Microsoft.Xrm.Sdk.Client;
@@ -228,11 +229,11 @@ namespace Telrevia.CRM.Plugins.DataAccess.Entities
         {
             // One timestamp is read once, so Requested and a defaulted schedule are exactly equal.
             var now = DateTime.UtcNow;
-            var schedule = Scheduled ?? now;
+            var schedule = Definition.Scheduled ?? now;
 
             // Example: a template named "Welcome" scheduled at 14:05:09.1234 UTC on 3 March 2021
             // becomes "Welcome 03/03/2021 02:05:09.1234 PM (UTC)".
-            MailingName = string.Format("{0} {1:MM/dd/yyyy hh:mm:ss.ffff tt} (UTC)", Definition.TemplateName, schedule);
+            MailingName = string.Format(CultureInfo.InvariantCulture, "{0} {1:MM/dd/yyyy hh:mm:ss.ffff tt} (UTC)", Definition.TemplateName, schedule);
             SourceType = MailingSourceType.Automated;
             MailingStatus = MailingStatus.Processing;
             Subject = Definition.Subject;

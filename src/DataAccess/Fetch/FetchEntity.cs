@@ -13,7 +13,7 @@ namespace Telrevia.CRM.Plugins.DataAccess.Fetch
         /// <summary>
         /// Set to a non-null value to request every column of the entity.
         /// </summary>
-        [XmlElement(ElementName = "all-attributes", IsNullable = true)]
+        [XmlElement(ElementName = "all-attributes")]
         public object AllAttributes;
 
         [XmlElement(typeof (FetchAttribute), ElementName = "attribute")]

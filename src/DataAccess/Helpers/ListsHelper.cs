@@ -65,7 +65,8 @@ namespace Telrevia.CRM.Plugins.DataAccess.Helpers
             var splittedLines = lines.Split(new[] { newLine }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var splittedLine in splittedLines)
             {
-                // line: "1. f150d2b4-6f7c-4f0a-bccf-fefe32c9f886 - Name1"
+                // line, as MarketingListEntity.ToString writes it:
+                // "ID: f150d2b4-6f7c-4f0a-bccf-fefe32c9f886, Name: Name1"
                 var guid = splittedLine.Substring(4, 36);
                 var name = splittedLine.Substring(48);
                 var success = Guid.TryParse(guid, out Guid result);
