@@ -87,6 +87,7 @@ namespace Telrevia.CRM.Plugins.Tests
             Assert.DoesNotContain("<script", snapshot);
             Assert.DoesNotContain("onload", snapshot);
             Assert.DoesNotContain("<link", snapshot);
+            Assert.Contains("font-family: sans-serif", snapshot);
             Assert.Contains("body > p { font-family: \"Segoe UI\", sans-serif; }", snapshot);
             Assert.Equal(2, snapshot.Split("data:image/png;base64,iVBORw0KGgo").Length - 1);
             Assert.Contains(@"src=""images/relative.png""", snapshot);
