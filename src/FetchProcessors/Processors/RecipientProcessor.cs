@@ -140,8 +140,8 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
         #region Utilities
 
         /// <summary>
-        /// Returns null when no view with that id exists. View types other than saved or user query
-        /// throw an exception.
+        /// A view that is not found, or a view type other than saved or user query, throws an
+        /// exception.
         /// </summary>
         private string GetFetchXmlByViewId(ViewType viewType, Guid viewId)
         {
@@ -149,11 +149,13 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
             {
                 case ViewType.SavedQuery:
                     var savedQuery = QueryRepository.GetSavedQueryById(viewId);
-                    return savedQuery?.FetchXml;
+                    return savedQuery?.FetchXml
+                        ?? throw new InvalidPluginExecutionException(string.Format("Saved query with id {0} was not found.", viewId));
 
                 case ViewType.UserQuery:
                     var userQuery = QueryRepository.GetUserQueryById(viewId);
-                    return userQuery?.FetchXml;
+                    return userQuery?.FetchXml
+                        ?? throw new InvalidPluginExecutionException(string.Format("User query with id {0} was not found.", viewId));
 
                 default:
                     throw new InvalidPluginExecutionException(
