@@ -143,7 +143,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
                 if (recipientReference == null)
                 {
                     var errorMessageParameterRequired = $"Parameter has to be set for {nameof(EngageMailingEntity)} entity.";
-                    var errorMessageOptional = $@"{"SourceLead"} or {nameof(this.Mailing.SourceContact)}";
+                    var errorMessageOptional = $@"{nameof(this.Mailing.SourceLead)} or {nameof(this.Mailing.SourceContact)}";
                     var errorMessage = errorMessageParameterRequired + Utilities.GetNewLine(LineDelimeter.Text) + errorMessageOptional;
                     this.FailEngageMailing(errorMessage);
 

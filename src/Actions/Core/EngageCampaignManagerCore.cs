@@ -92,7 +92,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
                     if (!this.EngageCampaign.CampaignId.HasValue)
                     {
                         throw new ArgumentException($@"Parameter has to be set for {nameof(EngageCampaignEntity)} entity.",
-                            "CampaignId");
+                            nameof(this.EngageCampaign.CampaignId));
                     }
                     this.EngageCampaign.Campaign = this.CampaignRepository.GetCampaign(this.EngageCampaign.CampaignId.Value);
                     this.EngageCampaign.BusinessUnit = this.BusinessUnitRepository.GetBusinessUnitByUserId(userId);
@@ -116,7 +116,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
                     if (this.EngageCampaign.BatchId == null)
                     {
                         throw new ArgumentException($@"Parameter has to be set for {nameof(EngageCampaignEntity)} entity.",
-                            "BatchId");
+                            nameof(this.EngageCampaign.BatchId));
                     }
 
                     this.EngageCampaign.EngageFetchProcessor =

@@ -50,7 +50,7 @@ namespace Telrevia.CRM.Plugins.DataAccess.Entities
             // before any endpoint object is built from it.
             if (string.IsNullOrEmpty(GetAttributeValue<string>("sp_endpoint")))
             {
-                throw new ArgumentException(string.Format("Parameter has to be set for {0} entity.", "EngageGeneralSettingsEntity"), "Endpoint");
+                throw new ArgumentException($"Parameter has to be set for {nameof(EngageGeneralSettingsEntity)} entity.", nameof(this.Endpoint));
             }
         }
     }

@@ -213,7 +213,7 @@ namespace Telrevia.CRM.Plugins.DataAccess.Entities
             // At least one of lead or contact must be set.
             if (SourceLead == null && SourceContact == null)
             {
-                string message = string.Format("Parameter has to be set for {0} entity.", "EngageMailingEntity");
+                string message = $"Parameter has to be set for {nameof(EngageMailingEntity)} entity.";
                 const string parameter = "SourceLead and SourceContact";
 
                 _log.AppendLine(message);

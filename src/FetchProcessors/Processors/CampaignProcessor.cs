@@ -42,7 +42,7 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
             // CampaignId is required because both lead queries and the marketing list lookup key
             // on it.
             if (entity.CampaignId == null)
-                throw new ArgumentException(string.Format("Parameter has to be set for {0} entity.", "EngageFetchProcessorEntity"), "CampaignId");
+                throw new ArgumentException($"Parameter has to be set for {nameof(EngageFetchProcessorEntity)} entity.", nameof(entity.CampaignId));
 
             var totalLeadsQuery = QueryBuilder.GetLeadsByCampaignId(entity.CampaignId.Value);
             var totalLeadsWithEngageIdQuery = QueryBuilder.GetLeadsByCampaignId(entity.CampaignId.Value).AddEngageIdAttribute().AddEngageSyncAndEngageIdNotNullFilter();
@@ -175,7 +175,7 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
                 // This check sits here because only the lead stage needs the campaign id.
                 if (entity.CampaignId == null)
                 {
-                    throw new ArgumentException(string.Format("Parameter has to be set for {0} entity.", "EngageFetchProcessorEntity"), "CampaignId");
+                    throw new ArgumentException($"Parameter has to be set for {nameof(EngageFetchProcessorEntity)} entity.", nameof(entity.CampaignId));
                 }
 
                 var campaignId = entity.CampaignId.Value;

@@ -39,7 +39,7 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
         protected override void Count(EngageFetchProcessorEntity entity)
         {
             if (entity.ViewId == null)
-                throw new ArgumentException(string.Format("Parameter has to be set for {0} entity.", "EngageFetchProcessorEntity"), "ViewId");
+                throw new ArgumentException($"Parameter has to be set for {nameof(EngageFetchProcessorEntity)} entity.", nameof(entity.ViewId));
 
             var fetchXml = GetFetchXmlByViewId(entity.ViewType, entity.ViewId.Value);
             var query = OrganizationRepository.ConvertFetchToQuery(fetchXml).AddEngageIdAttribute().AddEngageSyncFilter();
@@ -84,7 +84,7 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
             else
             {
                 if (entity.ViewId == null)
-                    throw new ArgumentException(string.Format("Parameter has to be set for {0} entity.", "EngageFetchProcessorEntity"), "ViewId");
+                    throw new ArgumentException($"Parameter has to be set for {nameof(EngageFetchProcessorEntity)} entity.", nameof(entity.ViewId));
 
                 var fetchXml = GetFetchXmlByViewId(entity.ViewType, entity.ViewId.Value);
                 // The view's FetchXML gets the engage id attribute and the sync filter added
