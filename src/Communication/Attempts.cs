@@ -78,7 +78,7 @@ namespace Telrevia.CRM.Plugins.Communication
         {
             if (IsLimitExceeded)
             {
-                throw new AttemptsLimitException(string.Format("{0} ({1}).", "The maximum number of retries exceeded", Limit));
+                throw new AttemptsLimitException($"The maximum number of retries exceeded ({Limit}).");
             }
         }
 

@@ -121,14 +121,14 @@ namespace Telrevia.CRM.Plugins.Communication
         public string GetProxyInfo()
         {
             StringBuilder builder = new StringBuilder();
-            builder.AppendLine(string.Format("{0} {1}", "Send via proxy:", ProxySettings.IsEnabled));
+            builder.AppendLine("Send via proxy: " + ProxySettings.IsEnabled);
 
             if (!ProxySettings.IsEnabled)
             {
                 return builder.ToString();
             }
 
-            builder.AppendLine(string.Format("{0} {1}", "Address:", ProxySettings.Address));
+            builder.AppendLine("Address: " + ProxySettings.Address);
             builder.AppendLine("User: " + ProxySettings.UserName);
             builder.AppendLine("Password: *** HIDDEN ***");
 

@@ -413,7 +413,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
                     error.AppendLine();
                 }
 
-                error.AppendLine((string.Format("{0} {1}", "Connection attempt:", attempts.Used)));
+                error.AppendLine("Connection attempt: " + attempts.Used);
                 error.AppendLine(communicator.GetRequestHeaders());
                 error.AppendLine(communicator.GetProxyInfo());
                 error.AppendLine("Fault: " + fault.Trim());

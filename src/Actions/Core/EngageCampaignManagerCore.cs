@@ -143,7 +143,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
             var cName = reg.Replace(campaignName, string.Empty);
             // The id is not filtered, because it is a GUID upper-cased by the caller. For example,
             // "North_Spring Promo_3F2A...".
-            var fullCampaignName = $@"{"{BusinessUnitName}_{CampaignName}_{CampaignId}"}"
+            var fullCampaignName = "{BusinessUnitName}_{CampaignName}_{CampaignId}"
                                         .Replace("{BusinessUnitName}", buName)
                                         .Replace("{CampaignName}", cName)
                                         .Replace("{CampaignId}", campaignId);
