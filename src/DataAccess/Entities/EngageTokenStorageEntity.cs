@@ -42,7 +42,7 @@ namespace Telrevia.CRM.Plugins.DataAccess.Entities
         {
             // Ticks are 100 ns, so 10,000,000 ticks make one second. Counted from year 1, not the
             // Unix epoch.
-            get { return DateTime.UtcNow.Ticks / 10000000; }
+            get { return DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond; }
         }
     }
 }

@@ -1,3 +1,5 @@
+using Telrevia.CRM.Plugins.DataAccess.Queries;
+
 namespace Telrevia.CRM.Plugins.DataAccess.Helpers
 {
     /// <summary>
@@ -40,7 +42,7 @@ namespace Telrevia.CRM.Plugins.DataAccess.Helpers
         {
             // Once LimitExceeded is set, MembersCount is ignored here: a count of 7000 with the
             // flag set prints "5000+", while 120 without it prints "120".
-            return LimitExceeded ? $"{5000}+" : MembersCount.ToString();
+            return LimitExceeded ? $"{Constants.QueryLimit}+" : MembersCount.ToString();
         }
 
     }
