@@ -24,11 +24,8 @@ namespace Telrevia.CRM.Plugins
             ParameterCollection inputParameters = context.PluginExecutionContext.InputParameters;
             ParameterCollection outputParameters = context.PluginExecutionContext.OutputParameters;
 
-            var key = ParameterKeys.Query;
-            var query = inputParameters.GetAttributeValue<QueryExpression>(key);
-
-            key = ParameterKeys.BusinessEntityCollection;
-            var results = outputParameters.GetAttributeValue<EntityCollection>(key);
+            var query = inputParameters.GetAttributeValue<QueryExpression>(ParameterKeys.Query);
+            var results = outputParameters.GetAttributeValue<EntityCollection>(ParameterKeys.BusinessEntityCollection);
 
             var repositoryFactory = new RepositoryFactory(context.OrganizationService);
 

@@ -179,7 +179,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
                 {
                     Name = "Engage Campaign Member",
                     MemberId = recipient.Id.ToString(),
-                    MemberEngageId = recipient.EngageId.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                    MemberEngageId = recipient.EngageId,
                     MemberType = recipient.Type,
                     EngageCampaign = engageCampaign.ToEntityReference(),
                     Lead = recipient.Type == EntityName.Lead ? recipient.ToEntityReference() : null,

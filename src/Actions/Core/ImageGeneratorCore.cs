@@ -523,7 +523,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
             var note = GetNote();
             var time = DateTime.UtcNow;
             var date = $"{time.Year}-{time.Month}-{time.Day}";
-            var formatTime = $"{(time.Hour)}-{(time.Minute)}-{(time.Second)}.{(time.Millisecond)}";
+            var formatTime = $"{time.Hour}-{time.Minute}-{time.Second}.{time.Millisecond}";
             var fileName = $"Mailing_Snapshot_Log - {date} {formatTime}";
 
             note.Subject = "EngageMailing Snapshot Log";

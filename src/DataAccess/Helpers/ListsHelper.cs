@@ -78,8 +78,7 @@ namespace Telrevia.CRM.Plugins.DataAccess.Helpers
                 }
             }
 
-            var listHelper = new ListsHelper(lists);
-            return listHelper;
+            return new ListsHelper(lists);
         }
 
         /// <summary>

@@ -122,8 +122,7 @@ namespace Telrevia.CRM.Plugins.DataAccess.Helpers
                 return string.Empty;
             }
 
-            var result = match.Value;
-            return result;
+            return match.Value;
         }
 
         private static string GetType(string type)
@@ -134,14 +133,12 @@ namespace Telrevia.CRM.Plugins.DataAccess.Helpers
                 return string.Empty;
             }
 
-            var result = match.Value;
-            return result;
+            return match.Value;
         }
 
         private static Match FindMatch(string line, string pattern)
         {
-            var match = Regex.Match(line, pattern, RegexOptions.IgnoreCase);
-            return match;
+            return Regex.Match(line, pattern, RegexOptions.IgnoreCase);
         }
 
 

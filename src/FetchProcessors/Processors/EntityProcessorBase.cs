@@ -126,9 +126,7 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
 
             var count = OrganizationRepository.Count(query);
 
-            var countInfo = new CountInfo(count.TotalRecordCount, count.TotalRecordCountLimitExceeded);
-
-            return countInfo;
+            return new CountInfo(count.TotalRecordCount, count.TotalRecordCountLimitExceeded);
         }
 
         protected FetchResult GetMarketingListMembersByMarketingListId(Guid listId, int count, int page, string pagingCookie, FilterExpression filter)
