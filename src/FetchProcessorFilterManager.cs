@@ -20,14 +20,14 @@ namespace Telrevia.CRM.Plugins
         {
             // Runs after Retrieve and rewrites the returned record, so every read of a fetch
             // processor passes through this filter.
-            RegisteredEvents.Add(new Tuple<MessageStage, MessageName, string, Action<LocalPluginContext>>(MessageStage.Post, MessageName.Retrieve, "sp_engagefetchprocessor", FetchProcessorFilterManagerCore));
+            RegisteredEvents.Add(new Tuple<MessageStage, MessageName, string, Action<LocalPluginContext>>(MessageStage.Post, MessageName.Retrieve, "sp_engagefetchprocessor", ExecuteFetchProcessorFilterManager));
         }
 
         #endregion
 
         #region Helpers
 
-        private static void FetchProcessorFilterManagerCore(LocalPluginContext context)
+        private static void ExecuteFetchProcessorFilterManager(LocalPluginContext context)
         {
             var outputParametersCollection = context.PluginExecutionContext.OutputParameters;
             var targetEntity = outputParametersCollection.GetAttributeValue<Entity>(ParameterKeys.BusinessEntity);

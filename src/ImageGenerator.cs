@@ -28,13 +28,13 @@ namespace Telrevia.CRM.Plugins
         {
             var targetEntity = context.PluginExecutionContext.InputParameters.GetAttributeValue<Microsoft.Xrm.Sdk.Entity>(ParameterKeys.Target);
 
-            var engageCampaign = targetEntity.ToEntity<EngageMailingEntity>();
+            var engageMailing = targetEntity.ToEntity<EngageMailingEntity>();
             // The isolation mode is passed on so the core can act on whether the plugin runs
             // sandboxed.
             var isolationMode = context.PluginExecutionContext.IsolationMode.FromInt<IsolationMode>();
 
             var repositoryFactory = new RepositoryFactory(context.OrganizationService);
-            var imageGeneratorCore = new ImageGeneratorCore(engageCampaign, isolationMode, repositoryFactory);
+            var imageGeneratorCore = new ImageGeneratorCore(engageMailing, isolationMode, repositoryFactory);
             imageGeneratorCore.Execute();
         }
 
