@@ -18,16 +18,16 @@ namespace Telrevia.CRM.Plugins.Cryptography
 
             using (var passwordDeriveBytes = new Rfc2898DeriveBytes(Key, saltBytes, 1000))
             {
-                using (var rijndaelManaged = new AesCryptoServiceProvider())
+                using (var aes = new AesCryptoServiceProvider())
                 {
-                    rijndaelManaged.KeySize = 256;
-                    rijndaelManaged.BlockSize = 128;
-                    rijndaelManaged.Mode = CipherMode.CBC;
-                    rijndaelManaged.Padding = PaddingMode.PKCS7;
-                    rijndaelManaged.Key = passwordDeriveBytes.GetBytes(rijndaelManaged.KeySize / 8);
-                    rijndaelManaged.IV = passwordDeriveBytes.GetBytes(rijndaelManaged.BlockSize / 8);
+                    aes.KeySize = 256;
+                    aes.BlockSize = 128;
+                    aes.Mode = CipherMode.CBC;
+                    aes.Padding = PaddingMode.PKCS7;
+                    aes.Key = passwordDeriveBytes.GetBytes(aes.KeySize / 8);
+                    aes.IV = passwordDeriveBytes.GetBytes(aes.BlockSize / 8);
 
-                    using (ICryptoTransform decryptor = rijndaelManaged.CreateDecryptor())
+                    using (ICryptoTransform decryptor = aes.CreateDecryptor())
                     {
                         using (var memoryStream = new MemoryStream(encryptedData))
                         {

@@ -27,9 +27,8 @@ namespace Telrevia.CRM.Plugins.Actions.Core
 
         private void FilterApiCall()
         {
-            // Despite its name, this list holds the attributes to keep. Any key not in the list is
-            // removed.
-            var removeKeys = new List<string>
+            // This list holds the attributes to keep. Any key not in the list is removed.
+            var keepKeys = new List<string>
             {
                 "sp_engagefetchprocessorid",
                 "sp_action",
@@ -61,7 +60,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
             {
                 // Matching is case-insensitive on the attribute key. FormattedValues is cleared in
                 // step so the two collections stay in line.
-                if (!removeKeys.Contains(key.ToLowerInvariant()))
+                if (!keepKeys.Contains(key.ToLowerInvariant()))
                 {
                     FetchProcessorEntity.Attributes.Remove(key);
                     FetchProcessorEntity.FormattedValues.Remove(key);

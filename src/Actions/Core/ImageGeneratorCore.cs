@@ -319,8 +319,8 @@ namespace Telrevia.CRM.Plugins.Actions.Core
                     using (var client = new Communicator(this.Proxy))
                     {
                         // Download image
-                        var image64 = client.DownloadData(new Uri(url));
-                        if (image64.Length == 0)
+                        var imageData = client.DownloadData(new Uri(url));
+                        if (imageData.Length == 0)
                         {
                             this.LogMessage($"Url: {url}");
                             this.LogMessage("Skipped: nothing recieved from server.");
@@ -331,7 +331,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
                         var contentType = client.ResponseHeaders[HttpResponseHeader.ContentType];
 
                         // Convert bytes of image to Base64 string
-                        var base64String = Convert.ToBase64String(image64);
+                        var base64String = Convert.ToBase64String(imageData);
 
                         // Substitute image link to img src attribute
                         attribute.Value = $"data:{contentType};base64,{base64String}";
@@ -409,8 +409,8 @@ namespace Telrevia.CRM.Plugins.Actions.Core
                 using (var client = new Communicator(this.Proxy))
                 {
                     // Download Url
-                    var image64 = client.DownloadData(new Uri(url));
-                    if (image64.Length == 0)
+                    var imageData = client.DownloadData(new Uri(url));
+                    if (imageData.Length == 0)
                     {
                         this.LogMessage($"Url: {url}");
                         this.LogMessage("Skipped: nothing recieved from server.");
@@ -424,7 +424,7 @@ namespace Telrevia.CRM.Plugins.Actions.Core
                     var contentType = client.ResponseHeaders[HttpResponseHeader.ContentType];
 
                     // Convert bytes of image to Base64 string
-                    var base64String = Convert.ToBase64String(image64);
+                    var base64String = Convert.ToBase64String(imageData);
 
                     // Replace image link with Base64 string in Url
                     replacement = ReplaceUrlOnly(match, $"data:{contentType};base64,{base64String}");

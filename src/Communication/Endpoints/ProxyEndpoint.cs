@@ -19,11 +19,11 @@ namespace Telrevia.CRM.Plugins.Communication.Endpoints
                 // Null, blank or relative addresses are rejected with a plugin exception, which
                 // ends the plugin step.
                 if (string.IsNullOrWhiteSpace(value) ||
-                    !Uri.TryCreate(value, UriKind.Absolute, out var oAuthUri))
+                    !Uri.TryCreate(value, UriKind.Absolute, out var proxyUri))
                     throw new InvalidPluginExecutionException(
                         "Proxy Uri must have an Absolute UriKind format.");
 
-                ProxyUri = oAuthUri;
+                ProxyUri = proxyUri;
             }
         }
 

@@ -50,17 +50,17 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
             // to ListInfo.
             var totalLeadsQueryFetch = OrganizationRepository.ConvertQueryToFetch(totalLeadsQuery);
             var totalLeadsWithEngageIdQueryFetch = OrganizationRepository.ConvertQueryToFetch(totalLeadsWithEngageIdQuery);
-            var totalLeadsInfo = OrganizationRepository.Count(totalLeadsWithEngageIdQuery);
-            var totalLeadsWithEngageIdInfo = new CountInfo(totalLeadsInfo.TotalRecordCount, totalLeadsInfo.TotalRecordCountLimitExceeded);
+            var totalLeadsWithEngageIdCount = OrganizationRepository.Count(totalLeadsWithEngageIdQuery);
+            var totalLeadsWithEngageIdInfo = new CountInfo(totalLeadsWithEngageIdCount.TotalRecordCount, totalLeadsWithEngageIdCount.TotalRecordCountLimitExceeded);
             var allMarketingLists = MarketingListRepository.GetMarketingListsByCampaignId(entity.CampaignId.Value).ToList();
             // Lists with Account members are left out of counting and list processing. They show
             // up only through IsAccountListType.
-            var accountMarketingLists = allMarketingLists.Where(list => list.MemberType != ListMemberType.Account).ToList();
-            var helper = new ListsHelper(accountMarketingLists);
+            var nonAccountMarketingLists = allMarketingLists.Where(list => list.MemberType != ListMemberType.Account).ToList();
+            var helper = new ListsHelper(nonAccountMarketingLists);
 
             // Each list's count is stored on the list object so the sum below and the per-list
             // report can both read it.
-            foreach (var list in accountMarketingLists)
+            foreach (var list in nonAccountMarketingLists)
             {
                 var memberCountInfo = CountMarketingListMembers(list, QueryBuilder.GetEngageSyncAndEngageIdNotNullFilter());
                 list.TotalMembers = memberCountInfo.MembersCount;
@@ -69,9 +69,9 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
 
             // The total is flagged as over the limit if any part hit it, since the sum may then be
             // short.
-            var totalRecipientsLimitExceeded = totalLeadsWithEngageIdInfo.LimitExceeded || accountMarketingLists.Any(x => x.LimitExceeded);
+            var totalRecipientsLimitExceeded = totalLeadsWithEngageIdInfo.LimitExceeded || nonAccountMarketingLists.Any(x => x.LimitExceeded);
             // Example: 120 leads plus lists of 40 and 0 members gives 160.
-            var totalRecipientCount = new CountInfo(totalLeadsInfo.TotalRecordCount + accountMarketingLists.Sum(x => x.TotalMembers), totalRecipientsLimitExceeded);
+            var totalRecipientCount = new CountInfo(totalLeadsWithEngageIdCount.TotalRecordCount + nonAccountMarketingLists.Sum(x => x.TotalMembers), totalRecipientsLimitExceeded);
 
             var recipientsInfo = PrepairRecipientsInfo(totalLeadsQueryFetch, totalLeadsWithEngageIdQueryFetch, totalLeadsWithEngageIdInfo);
             var marketingListsInfo = PrepairMarketingListsInfo(helper.AllLists);
@@ -220,12 +220,12 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
                 }
             }
 
-            var recipientsInfo = new RecipientsHelper(batch.Entities);
+            var recipientsHelper = new RecipientsHelper(batch.Entities);
 
             // More recipients remain for as long as the stage is not Done.
             entity.IsMoreRecipients = (entity.CampaignStage != CampaignStage.Done);
-            entity.RecipientsBatchCount = recipientsInfo.Recipients.Count.ToString();
-            entity.Recipients = recipientsInfo.ToString();
+            entity.RecipientsBatchCount = recipientsHelper.Recipients.Count.ToString();
+            entity.Recipients = recipientsHelper.ToString();
             entity.Page = pagination.Page;
             entity.CurrentPagingCookie = pagination.CurrentPagingCookie;
             entity.NextPagingCookie = pagination.NextPagingCookie;

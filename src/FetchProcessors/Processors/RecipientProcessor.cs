@@ -126,10 +126,10 @@ namespace Telrevia.CRM.Plugins.FetchProcessors.Processors
                 entity.IsMoreRecipients = string.IsNullOrEmpty(pagination.NextPagingCookie) == false;
             }
 
-            var recipientsInfo = new RecipientsHelper(batch.Entities);
+            var recipientsHelper = new RecipientsHelper(batch.Entities);
 
-            entity.RecipientsBatchCount = recipientsInfo.Recipients.Count.ToString();
-            entity.Recipients = recipientsInfo.ToString();
+            entity.RecipientsBatchCount = recipientsHelper.Recipients.Count.ToString();
+            entity.Recipients = recipientsHelper.ToString();
             entity.Page = pagination.Page;
             entity.CurrentPagingCookie = pagination.CurrentPagingCookie;
             entity.NextPagingCookie = pagination.NextPagingCookie;
